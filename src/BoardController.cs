@@ -218,6 +218,7 @@ public class BoardController : MonoBehaviour
 	}
 
 	public void PostScores(int score){
+		FacebookManager.instance.SetScore(score);
 		new LogEventRequest_postscore().
 			Set_score(score).
 				Send((response) => {

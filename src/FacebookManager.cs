@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using System.Collections;
 using System.Collections.Generic;
 
 public class FacebookManager : MonoBehaviour {
@@ -12,6 +13,7 @@ public class FacebookManager : MonoBehaviour {
     public GameObject PrefabLeaderboardEntry;
     public FacebookPopupController popupController;
     public HightScoreController hightScoreController;
+    public string rateURL;
 
     int numReconnect;
     void Awake()
@@ -26,7 +28,7 @@ public class FacebookManager : MonoBehaviour {
     void Start() {
         numReconnect = 0;
     }
-    private void SetInit()
+    public void SetInit()
     {
         if (FB.IsLoggedIn)
         {
@@ -138,12 +140,48 @@ public class FacebookManager : MonoBehaviour {
 
     public void ShareScreenshot() {
         if(FB.IsLoggedIn) {
-
+            StartCoroutine(TakeScreenshot());
         }
+    }
+    /// <summary>
+    /// The screen is read once the frame has been drawn, then posted as a photo.
+    /// </summary>
+    IEnumerator TakeScreenshot() {
+        yield return new WaitForEndOfFrame();
+        Texture2D screenshot = new Texture2D(Screen.width, Screen.height);
+        screenshot.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
+        screenshot.Apply();
+        WWWForm form = new WWWForm();
+        form.AddBinaryData("image", screenshot.EncodeToPNG(), "Screenshot.png");
+        FB.API("me/photos", Facebook.HttpMethod.POST, _CallBackShareScreenshot, form);
     }
     void _CallBackShareScreenshot(FBResult result) {
         popupController.SetText("Chia sẻ thành công ! Xin cám ơn !");
         popupController.ShowAvatarPopup();
+    }
+
+    /// <summary>
+    /// Shows the logged-in player's avatar and name on the leaderboard.
+    /// </summary>
+    public void GetUserInfo() {
+        if (FB.IsLoggedIn) {
+            PopupManager.instance.Avata.sprite = GameManager.instance.sprAvatar;
+            PopupManager.instance.UserName.text = GameManager.instance.facebookName;
+        }
+    }
+
+    public void OpenURLRate() {
+        Application.OpenURL(rateURL);
+    }
+
+    public void Onclick_Invite() {
+        FB.AppRequest("Come and play with me !", (FBResult result) => {
+            if (result.Error == null) {
+                PopupManager.instance.ShowPopupFail("success");
+            } else {
+                PopupManager.instance.ShowPopupFail("fb");
+            }
+        });
     }
 
     public void SetScore(int score) {

@@ -67,10 +67,12 @@ public class GameManager : MonoBehaviour {
 	{
 	}
 	/// <summary>
-	/// The level must already be a key from ResetLevel, or the lookup throws.
+	/// The level must already be a key from ResetLevel, or the lookup throws. The level select reads the
+	/// PlayerPrefs flag, so it is saved too.
 	/// </summary>
 	public void UnlockLevel(int level){
 		levelUnlock [level].unlock = true;
+		PlayerPrefs.SetInt (level.ToString (), 1);
 		GameManager.instance.currentLevel = level;
 	}
 	

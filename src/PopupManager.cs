@@ -91,11 +91,11 @@ public class PopupManager : MonoBehaviour {
         btnShare = TabInvite.GetChild(1).GetChild(0).GetComponent<Button>();
 
         btnRate.onClick.AddListener(() => {
-			Loginfacebook.facebookcurrent.OpenURLRate ();
+			FacebookManager.instance.OpenURLRate ();
 		});
 
 		btnShare.onClick.AddListener(() => {
-			Loginfacebook.facebookcurrent.Onclick_Invite ();
+			FacebookManager.instance.Onclick_Invite ();
 		});
 
 		btnCloseAD.onClick.AddListener(() => {
@@ -333,7 +333,7 @@ public class PopupManager : MonoBehaviour {
         StartAdmob.current.ShowBanner();
         if (code != "nextlevel")
         {
-            Loginfacebook.facebookcurrent.setInit();
+            FacebookManager.instance.SetInit();
         }
         StartCoroutine (Showleader(code));
 	}
@@ -343,7 +343,7 @@ public class PopupManager : MonoBehaviour {
 	IEnumerator Showleader(string code) {
         yield return new WaitForEndOfFrame();
         hideALltab();
-        Loginfacebook.facebookcurrent.GetUserInfo();
+        FacebookManager.instance.GetUserInfo();
         // The stored best score is shown first; codes 7 and 8 then overwrite it with the current
         // run's score.
         panelcontentLeaderboard.GetChild(3).GetComponent<Text>().text = PlayerPrefs.GetInt("score").ToString();
