@@ -1,6 +1,7 @@
 // The example does Unity's part: it builds the scenes, runs the frames and turns typed commands into a
 // player's taps. Every result comes from the game's scripts.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
@@ -33,7 +34,7 @@ public static class Player
 			if (!Host.Tap (Find (words [1])))
 				Console.WriteLine ("no button or toggle named " + words [1] + " on the screen");
 		} else if (words [0] == "tap" && words.Length == 3 && int.TryParse (words [1], out int row) && int.TryParse (words [2], out int column)) {
-			if (!Host.Tap (Host.Objects ().FirstOrDefault (g => IsTile (g) && Cell (g) == (row, column))))
+			if (!Host.Tap (TileAt (row, column)))
 				Console.WriteLine ("no tile at " + row + " " + column);
 		} else if (words [0] == "wait" && words.Length == 2 && float.TryParse (words [1], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds))
 			Host.Run (seconds);
@@ -47,6 +48,17 @@ public static class Player
 	public static GameObject Find (string name)
 	{
 		return Host.Objects ().FirstOrDefault (g => g.name == name && g.activeInHierarchy && (g.GetComponent<Button> () || g.GetComponent<Toggle> ()));
+	}
+
+	public static GameObject TileAt (int row, int column)
+	{
+		return Host.Objects ().FirstOrDefault (g => IsTile (g) && Cell (g) == (row, column));
+	}
+
+	/// <summary>Tiles with a border on them: a selection or a hint.</summary>
+	public static List<(int, int)> Marked ()
+	{
+		return Host.Objects ().Where (g => IsTile (g) && g.transform.Cast<Transform> ().Any (c => c.gameObject.name.StartsWith ("Border") && c.gameObject.activeSelf)).Select (Cell).ToList ();
 	}
 
 	static bool IsTile (GameObject g)
@@ -99,8 +111,7 @@ public static class Player
 		int[,] cells = Board ();
 		if (cells == null)
 			return;
-		// A tile with a border on it (a selection or a hint) is marked with *.
-		var marked = Host.Objects ().Where (g => IsTile (g) && g.transform.Cast<Transform> ().Any (c => c.gameObject.name.StartsWith ("Border") && c.gameObject.activeSelf)).Select (Cell).ToList ();
+		List<(int, int)> marked = Marked ();
 		Console.WriteLine ("      " + string.Join (" ", Enumerable.Range (1, 12).Select (c => c.ToString ("00") + " ")));
 		for (int r = 0; r < 6; r++)
 			Console.WriteLine ("row " + (r + 1) + " " + string.Join (" ", Enumerable.Range (0, 12).Select (c => (cells [r, c] < 0 ? ".." : cells [r, c].ToString ("00")) + (marked.Contains ((r + 1, c + 1)) ? "*" : " "))));

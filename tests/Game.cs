@@ -32,6 +32,37 @@ public abstract class Game
 			Player.Do (command);
 	}
 
+	/// <summary>Picks a level from the level select; a level above 1 is unlocked first.</summary>
+	protected static void Play (int level)
+	{
+		PlayerPrefs.SetInt (level.ToString (), 1);
+		Do ("click Play", "click Level" + level);
+	}
+
+	/// <summary>Taps the pair the hint marks, with the hint's item given back; quick, as a player in a combo.</summary>
+	protected static void MatchPair ()
+	{
+		GameManager.instance.NumItem++;
+		Host.Tap (Player.Find ("Hint"));
+		Host.Frame ();
+		foreach ((int row, int column) in Player.Marked ()) {
+			Host.Tap (Player.TileAt (row, column));
+			Host.Frame ();
+		}
+		Host.Run (0.2f);
+	}
+
+	protected static void Clear ()
+	{
+		for (int i = 0; i < 40 && BoardController.instance.remainItem > 0; i++)
+			MatchPair ();
+	}
+
+	protected static int Tiles ()
+	{
+		return Player.Board ().Cast<int> ().Count (t => t >= 0);
+	}
+
 	protected static GameObject Named (string name)
 	{
 		return Host.Objects ().First (g => g.name == name);
