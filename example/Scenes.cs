@@ -34,6 +34,17 @@ public static class Scenes
 		return button;
 	}
 
+	/// <summary>An offer tab: children 0 title, 1 icon, 2 text, then its buttons.</summary>
+	static void MakeTab (string name, Transform popUp, params string[] buttons)
+	{
+		Transform tab = Make ("Tab" + name, popUp).transform;
+		Make (name + "Title", tab);
+		Make (name + "Icon", tab);
+		Add<Text> (name + "Text", tab);
+		foreach (string button in buttons)
+			MakeButton (button, tab, null);
+	}
+
 	static Sprite MakeSprite (string name)
 	{
 		return new Sprite { name = name };
@@ -88,23 +99,9 @@ public static class Scenes
 		Transform popUp = Make ("ItemPopup", popups.PanelPopupItem).transform;
 		popUp.gameObject.AddComponent<DOTweenAnimation> ();
 		// Children by index: 0 SMS, 1 AD, 2 IAP, 3 fail, 4 SMS offer, 5 ad offer, 6 invite, 7 close.
-		Transform sms = Make ("TabSMS", popUp).transform;
-		Make ("SmsTitle", sms);
-		Make ("SmsIcon", sms);
-		Add<Text> ("SmsText", sms);
-		MakeButton ("SmsYes", sms, null);
-		MakeButton ("SmsNo", sms, null);
-		Transform ad = Make ("TabAD", popUp).transform;
-		Make ("AdTitle", ad);
-		Make ("AdIcon", ad);
-		Add<Text> ("AdText", ad);
-		MakeButton ("AdClose", ad, null);
-		Transform iap = Make ("TabIAP", popUp).transform;
-		Make ("IapTitle", iap);
-		Make ("IapIcon", iap);
-		Add<Text> ("IapText", iap);
-		MakeButton ("IapYes", iap, null);
-		MakeButton ("IapNo", iap, null);
+		MakeTab ("Sms", popUp, "SmsYes", "SmsNo");
+		MakeTab ("Ad", popUp, "AdClose");
+		MakeTab ("Iap", popUp, "IapYes", "IapNo");
 		Transform fail = Make ("TabFail", popUp).transform;
 		Add<Text> ("FailText", fail);
 		MakeButton ("FailClose", fail, null);

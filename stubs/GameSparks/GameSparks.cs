@@ -14,7 +14,6 @@ namespace GameSparks.Api.Responses
 
 	public class AuthenticationResponse : GSResponse
 	{
-		public string DisplayName;
 	}
 
 	public class LogEventResponse : GSResponse
@@ -62,7 +61,7 @@ namespace GameSparks.Api.Requests
 		{
 			bool valid = FB.IsLoggedIn && token != null && token == FB.AccessToken;
 			Server.player = valid ? FB.UserName : null;
-			callback (new AuthenticationResponse { HasErrors = !valid, DisplayName = Server.player });
+			callback (new AuthenticationResponse { HasErrors = !valid });
 		}
 	}
 
