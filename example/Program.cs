@@ -69,9 +69,10 @@ public static class Player
 	/// <summary>Row and column from 1, read back from where the board placed the tile.</summary>
 	static (int, int) Cell (GameObject tile)
 	{
-		Vector2 size = ((RectTransform)Host.Objects ().First (g => g.name == "Tile").transform).sizeDelta;
-		float width = size.x - 1, height = size.y - 1;
-		Vector2 at = ((RectTransform)tile.transform).anchoredPosition;
+		// A tile is a copy of the board's template, so it carries the size the board laid it out by.
+		var rect = (RectTransform)tile.transform;
+		float width = rect.sizeDelta.x - 1, height = rect.sizeDelta.y - 1;
+		Vector2 at = rect.anchoredPosition;
 		return ((int)Math.Round ((height / 2 - at.y) / height), (int)Math.Round ((at.x + width / 2) / width));
 	}
 

@@ -303,14 +303,14 @@ namespace UnityEngine
 		/// <summary>Builds a scene with every other object gone but those kept; sends OnLevelWasLoaded when asked.</summary>
 		public static void Load (string scene, bool sendLoaded = false)
 		{
-			GameObject.all.Where (g => g.transform.parent is null && !g.keep).ToList ().ForEach (g => g.Kill ());
+			Roots ().Where (g => !g.keep).ToList ().ForEach (g => g.Kill ());
 			building = true;
 			try {
 				scenes [scene].build ();
 			} finally {
 				building = false;
 			}
-			GameObject.all.Where (g => g.transform.parent is null).ToList ().ForEach (Wake);
+			Roots ().ForEach (Wake);
 			if (sendLoaded)
 				Behaviours ().ForEach (b => Send (b, "OnLevelWasLoaded", scenes [scene].index));
 		}
@@ -363,7 +363,12 @@ namespace UnityEngine
 
 		public static IEnumerable<GameObject> Objects ()
 		{
-			return GameObject.all.Where (g => g.transform.parent is null).ToList ().SelectMany (g => g.Tree ());
+			return Roots ().SelectMany (g => g.Tree ());
+		}
+
+		static List<GameObject> Roots ()
+		{
+			return GameObject.all.Where (g => g.transform.parent is null).ToList ();
 		}
 
 		internal static void Run (MonoBehaviour owner, IEnumerator body)
