@@ -683,6 +683,8 @@ public class BoardController : MonoBehaviour
 
 	void AddToCheck(MapPosition pos)
 	{
+		// Bomb mode turns off, with the item offer, if its item went on a hint or shuffle since.
+		UseBom(btgBom.isOn);
 		// While bomb mode is on, a click removes every tile of that type instead of selecting it.
 		if (btgBom.isOn)
 		{
@@ -996,6 +998,10 @@ public class BoardController : MonoBehaviour
 		// The count removed depends on how many tiles of that type remain, which is always even.
 		remainItem -= listPos.Count;
 		barController.UpdateRemainItem(remainItem, (row - 2) * (col - 2));
+		if (remainItem == 0 && currentTime>0)
+		{
+			ShowPopupWin();
+		}
 	}
 
 	public void NextLevel()

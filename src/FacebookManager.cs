@@ -16,6 +16,7 @@ public class FacebookManager : MonoBehaviour {
     public string rateURL;
 
     int numReconnect;
+    int numRetryPicture, numRetryName;
     void Awake()
     {
         instance = this;
@@ -105,16 +106,17 @@ public class FacebookManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// On error the request is sent again with no limit, so a failure that keeps happening keeps
-    /// sending requests.
+    /// On error the request is sent again at once, up to five times in a row.
     /// </summary>
     private void DealWithProfilePicture(FBResult result)
     {
         if (result.Error != null)
         {
+            if(numRetryPicture++<5)
             FB.API(FacebookUtil.GetPictureURL("me", 128, 128), Facebook.HttpMethod.GET, DealWithProfilePicture);
             return;
         } else {
+            numRetryPicture = 0;
             // The rect assumes the returned texture is at least 128 by 128, matching the requested
             // picture size.
             GameManager.instance.sprAvatar = Sprite.Create(result.Texture, new Rect(0, 0, 128, 128), new Vector2(0, 0));
@@ -127,9 +129,12 @@ public class FacebookManager : MonoBehaviour {
     {
         if (result.Error != null)
         {
+            // Sent again at once, up to five times in a row.
+            if(numRetryName++<5)
             FB.API("/me?fields=id,name", Facebook.HttpMethod.GET, DealWithUserName);
             return;
         }
+        numRetryName = 0;
         // The profile must contain "id" and "name", or the dictionary lookup throws.
         profile = FacebookUtil.DeserializeJSONProfile(result.Text);
         GameManager.instance.facebookId = profile["id"];

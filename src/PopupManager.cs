@@ -140,15 +140,16 @@ public class PopupManager : MonoBehaviour {
     /// </summary>
     public void SetPopupText(int[] item) {
         itemID = item;
-        // After 10 or more recorded SMS uses only the SMS text is set, so the IAP and AD labels
-        // keep whatever they showed last time.
+        // After 10 or more recorded SMS uses the SMS text is set as well; the IAP and AD labels
+        // are set for every offer.
         if(PlayerPrefs.GetInt("smsCount") >= 10) {
             if(itemID[0] == 1 && itemID[1] == 0) {
                 contentSMS.text = Language.languageIngame[15];
             } else {
                 contentSMS.text = Language.languageIngame[14];
             }
-        } else {
+        }
+        {
             // Kinds outside 0 to 5 fall through with no text change.
             switch(itemID[0]) {
                 case 0:
@@ -385,6 +386,8 @@ public class PopupManager : MonoBehaviour {
             }
            
         }
+        // ClosePopupItem hides the banner that ShowLeaderboad showed, so it shows again.
+        StartAdmob.current.ShowBanner();
     }
 
     /// <summary>

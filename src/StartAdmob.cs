@@ -34,7 +34,7 @@ public class StartAdmob : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// A shown interstitial is used up, so the next one is loaded at once.
+	/// A shown interstitial is used up, so the next one starts loading at once.
 	/// </summary>
 	public void ShowInterstitial ()
 	{

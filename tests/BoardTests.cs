@@ -246,5 +246,14 @@ public class BoardTests : Game
 		Assert.Equal (72 - count, BoardController.instance.remainItem);
 		Assert.Equal ("items0", ItemCount ());
 		Assert.False (Named ("Bomb").GetComponent<Toggle> ().isOn);
+
+		GameManager.instance.NumItem = 3;
+		for (int i = 0; i < 40 && BoardController.instance.remainItem > 2; i++)
+			MatchPair ();
+		int last = Array.IndexOf (Player.Board ().Cast<int> ().ToArray (), Player.Board ().Cast<int> ().Max ());
+		GameManager.instance.NumItem = 1;
+		Do ("click Bomb", $"tap {last / 12 + 1} {last % 12 + 1}");
+		Assert.Equal (0, Tiles ());
+		Assert.Equal ("titleNextLevel", Named ("Title").GetComponent<Image> ().sprite.name);
 	}
 }

@@ -23,6 +23,9 @@ public class OfferTests : Game
 		}
 		Assert.Equal (72, Tiles ());
 		Assert.Equal (0, GameManager.instance.NumItem);
+		PlayerPrefs.SetInt ("smsCount", 10);
+		Do ("click AddTime");
+		Assert.Equal ("Purchase 3 items.\nCost: 0.99 USD", TextOf ("IapText"));
 	}
 
 	[Fact]

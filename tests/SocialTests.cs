@@ -77,6 +77,13 @@ public class SocialTests : Game
 		Assert.True (Shown ("HighScorePanel"));
 		Assert.Equal ("Local Player", GameSparks.Api.Requests.Server.player);
 
+		Host.Tap (Player.Find ("Rank"));
+		FB.IsLoggedIn = false;
+		Do ("wait 1");
+		int calls = FB.calls;
+		Do ("wait 1");
+		Assert.Equal (calls, FB.calls);
+
 		Restart ();
 		Play (1);
 		FB.refuseLogin = true;

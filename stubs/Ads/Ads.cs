@@ -1,5 +1,6 @@
-// Stand-in for the ad SDK: a banner that shows and hides and an interstitial that loads and shows; each
-// prints what it would show.
+// Stand-in for the ad SDK: a banner that shows and hides and an interstitial that loads (a second after it
+// is asked) and shows; each prints what it would show.
+using System.Collections;
 using UnityEngine;
 
 namespace GoogleMobileAds.Api
@@ -30,7 +31,13 @@ namespace GoogleMobileAds.Api
 
 		public void LoadAd ()
 		{
-			loaded = true;
+			Host.Run (null, Load ());
+
+			IEnumerator Load ()
+			{
+				yield return new WaitForSeconds (1f);
+				loaded = true;
+			}
 		}
 
 		public bool IsLoaded ()

@@ -41,6 +41,8 @@ public static class FB
 	public static Dictionary<string, long> scores = new Dictionary<string, long> ();
 	public static List<byte[]> photos = new List<byte[]> ();
 	public static List<string> requests = new List<string> ();
+	/// <summary>Graph API calls answered; only a test reads it.</summary>
+	public static int calls;
 	static Facebook.HideUnityDelegate onHide;
 
 	internal static void Reset ()
@@ -50,6 +52,7 @@ public static class FB
 		scores.Clear ();
 		photos.Clear ();
 		requests.Clear ();
+		calls = 0;
 	}
 
 	public static void Init (Facebook.InitDelegate onInit, Facebook.HideUnityDelegate onHideUnity)
@@ -93,6 +96,7 @@ public static class FB
 
 	static FBResult Graph (string query, Facebook.HttpMethod method, Dictionary<string, string> form, WWWForm www)
 	{
+		calls++;
 		if (!IsLoggedIn)
 			return Refuse ("not logged in");
 		string[] parts = query.TrimStart ('/').Split ('?');
