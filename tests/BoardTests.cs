@@ -248,9 +248,9 @@ public class BoardTests : Game
 		Assert.False (Named ("Bomb").GetComponent<Toggle> ().isOn);
 
 		GameManager.instance.NumItem = 3;
-		for (int i = 0; i < 40 && BoardController.instance.remainItem > 2; i++)
-			MatchPair ();
-		int last = Array.IndexOf (Player.Board ().Cast<int> ().ToArray (), Player.Board ().Cast<int> ().Max ());
+		Clear (2);
+		int[] board = Player.Board ().Cast<int> ().ToArray ();
+		int last = Array.IndexOf (board, board.Max ());
 		GameManager.instance.NumItem = 1;
 		Do ("click Bomb", $"tap {last / 12 + 1} {last % 12 + 1}");
 		Assert.Equal (0, Tiles ());

@@ -52,9 +52,10 @@ public abstract class Game
 		Host.Run (0.2f);
 	}
 
-	protected static void Clear ()
+	/// <summary>Matches pairs until no more than left tiles remain.</summary>
+	protected static void Clear (int left = 0)
 	{
-		for (int i = 0; i < 40 && BoardController.instance.remainItem > 0; i++)
+		for (int i = 0; i < 40 && BoardController.instance.remainItem > left; i++)
 			MatchPair ();
 	}
 
