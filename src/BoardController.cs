@@ -587,7 +587,7 @@ public class BoardController : MonoBehaviour
 	}
 	void DrawLine(int lineNumber, MapPosition pos1, MapPosition pos2)
 	{
-		RectTransform rect = line[lineNumber].GetComponent<RectTransform>(); ;
+		RectTransform rect = line[lineNumber].GetComponent<RectTransform>();
 		if (pos1.R == pos2.R)
 		{
 			if (pos1.C < pos2.C)
@@ -1525,7 +1525,8 @@ public class BoardController : MonoBehaviour
 	}
 	public void WritePathDown(MapPosition pos1, MapPosition pos2)
 	{
-		map_bool[pos1.R][pos1.C] = true; if (pos1.R + 1 < row)
+		map_bool[pos1.R][pos1.C] = true;
+		if (pos1.R + 1 < row)
 		{
 			for (int i = pos1.R + 1; i < row; i++)
 			{
@@ -1548,7 +1549,8 @@ public class BoardController : MonoBehaviour
 
 	public void WritePathDownFull(MapPosition pos1)
 	{
-		map_bool[pos1.R][pos1.C] = true; if (pos1.R + 1 < row)
+		map_bool[pos1.R][pos1.C] = true;
+		if (pos1.R + 1 < row)
 		{
 			for (int i = pos1.R + 1; i < row; i++)
 			{
