@@ -75,8 +75,7 @@ public class LevelSelectController : MonoBehaviour
 	{
 		arrLevel [1] = level;
 		AudioManager.instance.PlayClickSound ();
-		string stLever = level.ToString ();
-		if (PlayerPrefs.GetInt (stLever) == 1) {
+		if (PlayerPrefs.GetInt (level.ToString ()) == 1) {
 			GameManager.instance.currentLevel = level;
 				Application.LoadLevel ("GamePlay");
 			}

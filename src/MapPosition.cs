@@ -27,8 +27,6 @@ public class MapPosition {
     /// Formats as "(R,C)", e.g. row 2, column 3 gives "(2,3)".
     /// </summary>
     public string Debug() {
-        string log;
-        log = "(" + R + "," + C + ")";
-        return log;
+        return "(" + R + "," + C + ")";
     }
 }

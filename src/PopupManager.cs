@@ -467,8 +467,7 @@ public class PopupManager : MonoBehaviour {
                 else sharefb = false;
             } else {
                 sharefb = true;
-                System.DateTime time = System.DateTime.Now;
-                PlayerPrefs.SetInt("inviteFirsttoday", time.DayOfYear);
+                PlayerPrefs.SetInt("inviteFirsttoday", System.DateTime.Now.DayOfYear);
             }
         }
     }
