@@ -246,8 +246,8 @@ public class FacebookManager : MonoBehaviour {
             ScoreEntry.transform.SetParent(ScoreScrollContent.transform);
             // Scale is reset because SetParent under a scaled canvas can change the entry's scale.
             ScoreEntry.GetComponent<RectTransform>().localScale = Vector3.one;
-            ((ScoreEntry.transform.GetChild(1)).GetComponent<Text>()).text = user["name"].ToString();
-            ((ScoreEntry.transform.GetChild(2)).GetComponent<Text>()).text = entry["score"].ToString();
+            ScoreEntry.transform.GetChild(1).GetComponent<Text>().text = user["name"].ToString();
+            ScoreEntry.transform.GetChild(2).GetComponent<Text>().text = entry["score"].ToString();
             ScoreEntry.SetActive(true);
             // Each avatar loads on its own; the lambda captures this row's ScoreEntry, so the
             // picture lands on the right row whatever order replies arrive in.
@@ -260,7 +260,7 @@ public class FacebookManager : MonoBehaviour {
                     }
                     else
                     {
-                        ((ScoreEntry.transform.GetChild(0)).GetComponent<Image>()).sprite = Sprite.Create(pictureResult.Texture, new Rect(0, 0, 128, 128), new Vector2(0, 0));
+                        ScoreEntry.transform.GetChild(0).GetComponent<Image>().sprite = Sprite.Create(pictureResult.Texture, new Rect(0, 0, 128, 128), new Vector2(0, 0));
                     }
                 });
 

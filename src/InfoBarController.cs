@@ -27,7 +27,7 @@ public class InfoBarController : MonoBehaviour
 	/// </summary>
 	public void UpdateRemainItem (int remain, int total)
 	{
-		remainItemBar.transform.localScale = new Vector3 (((float)remain / (float)total), 1, 1);
+		remainItemBar.transform.localScale = new Vector3 ((float)remain / total, 1, 1);
 	}
 
 	/// <summary>
