@@ -648,14 +648,14 @@ public class BoardController : MonoBehaviour
 			// it back to the board before tiles are destroyed.
 			border1.transform.SetParent(listItemObj[(clickPos1.R - 1) * (col - 2) + (clickPos1.C - 1)].transform);
 			border1.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
-			border1.transform.localScale = new Vector3(1, 1, 1);
+			border1.transform.localScale = Vector3.one;
 			border1.SetActive(true);
 		}
 		else if (click == 2)
 		{
 			border2.transform.SetParent(listItemObj[(clickPos2.R - 1) * (col - 2) + (clickPos2.C - 1)].transform);
 			border2.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
-			border2.transform.localScale = new Vector3(1, 1, 1);
+			border2.transform.localScale = Vector3.one;
 			border2.SetActive(true);
 		}
 	}

@@ -31,8 +31,7 @@ public class GameManager : MonoBehaviour {
 			
 			DontDestroyOnLoad (gameObject);
 
-			// -1 keeps the screen from dimming while the game runs.
-			Screen.sleepTimeout = -1;
+			Screen.sleepTimeout = SleepTimeout.NeverSleep;
 			ResetLevel ();
 		}
 	}
